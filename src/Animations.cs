@@ -3,10 +3,7 @@ using GraphWPF;
 using WPFObjects;
 using System;
 using System.Windows;
-using System.Windows.Media;
-using System.Windows.Threading;
 using System.Runtime.CompilerServices;
-using System.Windows.Media.Animation;
 using Newtonsoft.Json.Linq;
 
 namespace LAEngine

@@ -2,9 +2,7 @@ using Timers;
 using GraphWPF;
 using WPFObjects;
 using System.Windows;
-using System.Windows.Threading;
 using System.Runtime.CompilerServices;
-using System.Windows.Media.Animation;
 using Newtonsoft.Json.Linq;
 
 namespace LAEngine

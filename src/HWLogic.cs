@@ -260,6 +260,15 @@ namespace LAEngine
 	{
 		public int x, y;
 
+		/// <summary>
+		/// Puts the point back on cell 0,0.
+		/// </summary>
+		public void qy()
+		{
+			x = 0;
+			y = 0;
+		}
+
 		public static bool operator ==(GridPoint a, GridPoint b)
 		{
 			return a.x == b.x && a.y == b.y;

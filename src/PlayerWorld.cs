@@ -3,11 +3,7 @@ using GraphWPF;
 using WPFObjects;
 using System;
 using System.Windows;
-using System.Windows.Media;
-using System.Windows.Threading;
 using System.Runtime.CompilerServices;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using Newtonsoft.Json.Linq;
 
 namespace LAEngine
@@ -320,12 +316,12 @@ namespace LAEngine
                 this.position.x = (this.position.x + x);
                 this.position.y = (this.position.y + y);
                 this.point.AnimMoveTo((self.GetX * 48), (self.GetY * 48), 0.2);
-                // 200 ms matches the 0.2 s animation; MoveEvent fires once the step ends, and must
-                // be set.
+                // 200 ms matches the 0.2 s animation; MoveEvent fires once the step ends, if a
+                // battle tile has set it.
                 this.moveTimer = new Timer(200, new TimerCallback(() => 
                             {
                                 this.moveTimer.Stop();
-                                MoveEvent.Invoke();
+                                MoveEvent?.Invoke();
                             }));
                 this.moveTimer.Start();
             }
