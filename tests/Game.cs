@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -41,6 +42,15 @@ namespace LAEngine.Tests
             }
         }
 
+        /// <summary>
+        /// Where the player's sprite stands on a screen, and which way it faces: "240,252 up".
+        /// </summary>
+        internal static string Player(string screen)
+        {
+            Match m = Regex.Match(screen, @"PictureWPF (\d+,\d+) 48x48 img/player/([a-z]+)\d");
+            return m.Success ? m.Groups[1].Value + " " + m.Groups[2].Value : "hidden";
+        }
+
         internal static string SavedLevel
         {
             get { return new LALoader(SavePath).GetValue<string>("$.current_level"); }
@@ -50,6 +60,7 @@ namespace LAEngine.Tests
         /// Menu buttons: the left button's press and release at the centre of button i.
         /// </summary>
         internal const string Continue = "click 648 260", NewGame = "click 648 340", Rules = "click 648 420", About = "click 648 500", Exit = "click 648 580";
+        internal static readonly string[] Enter = { Continue, "wait 1200", "key Space" };
         internal const string Ok = "click 523 474", Cancel = "click 773 474";
     }
 }
