@@ -196,16 +196,17 @@ namespace LAEngine
         }
         
         /// <summary>
-        /// The callback runs before the panel disappears and before isCanHide resets.
+        /// The callback runs after the panel disappears and isCanHide resets, so it may show the
+        /// panel again.
         /// </summary>
         public void Hide()
         {
+            this.isCanHide = false;
+            this.pic.Visible = false;
             if ((proc != null))
             {
                 this.proc.Invoke();
             }
-            this.isCanHide = false;
-            this.pic.Visible = false;
         }
         
         public void ToFront()

@@ -59,8 +59,15 @@ namespace LAEngine
 			{
 				// A dead entity is dropped here, and the same index then refers to the next
 				// entity, which acts in this tick.
-				if (ActionList[turn].GetDeath)
+				if (turn < ActionList.Count && ActionList[turn].GetDeath)
 					ActionList.RemoveAt(turn);
+				// The round ends once its list has been walked; CombatTimer polls again.
+				if (turn >= ActionList.Count)
+				{
+					ProcessTimer.Stop();
+					Stoptimer = false;
+					return;
+				}
 				if (ProcessTimer.Interval != ActionList[turn].GetDelay)
 					ProcessTimer.Interval = ActionList[turn].GetDelay;
 
@@ -74,10 +81,6 @@ namespace LAEngine
 				}
 
 				turn++;
-				// Wraps round, so the list keeps cycling until EndBattle stops ProcessTimer.
-				if (turn >= ActionList.Count) turn = 0;
-				
-				
 			});
 			ProcessTimer.Start();
 		}
@@ -88,9 +91,16 @@ namespace LAEngine
 			// Both timers are stopped first so no further tick acts against objects that are about
 			// to be destroyed.
 			CombatTimer.Stop();
-			ProcessTimer.Stop();
+			// There is no ProcessTimer before the first round.
+			if (ProcessTimer != null) ProcessTimer.Stop();
 			Stoptimer = false;
 			PlayerStep = false;
+			// The next battle counts and selects only its own enemies.
+			enemyCount = 0;
+			SelectedEnemy = null;
+			// A battle ended while "Начало боя" shows does not start its combat afterwards.
+			BattleCell cell = LAGD.Grid[LAGD.Player.GetY].NullBasedArray[LAGD.Player.GetX - LAGD.startX].GridObject as BattleCell;
+			cell.isInBattle = false;
 			
 			// After a win or a loss the battle tile's object is destroyed and cleared so the fight
 			// cannot start again; fleeing keeps it.
@@ -102,12 +112,20 @@ namespace LAEngine
 
 			Timer t = null;
 			// The 1250 ms delay leaves time for death and attack animations before
-			// OnBattleEndEvent destroys the enemies' sprites.
+			// OnBattleEndEvent destroys the enemies' sprites; the battle screen goes with them.
 			t = new Timer(1250, ()=>
 				{
 					// Stopped on the first tick so the end handlers run only once.
 					t.Stop();
 					OnBattleEndEvent.Invoke();
+					b_attack.Destroy();
+					b_run.Destroy();
+					TurnRect.Destroy();
+					BattleEnemyPanel.Destroy();
+					PlayerHPPanel.Destroy();
+					PlayerArmorPanel.Destroy();
+					PlayerDamagePanel.Destroy();
+					LAGD.CombatPic.Destroy();
 					if (Res == "Lose")
 					{
 						LAGD.TransPic.Show("Поражение", 1000, () =>
@@ -116,7 +134,7 @@ namespace LAEngine
 						});
 					}
 					else
-						LAGD.TransPic.Show();
+						LAGD.TransPic.Show(() => LAGD.Player.isBlocked = false);
 				});
 			t.Start();
 		}
@@ -187,7 +205,10 @@ namespace LAEngine
 				if (Stoptimer) return;
 
 				if (enemyCount <= 0)
+				{
 					EndBattle("Win");
+					return;
+				}
 
 				List<IBattleEntity> AttackList = new List<IBattleEntity>();
 				foreach (var Enemy in EnemyList)

@@ -75,10 +75,12 @@ namespace LAEngine
 			
 				LAGD.TransPic.Show("Начало боя", 1000, delegate()
 				{
+					if (!isInBattle) return;
 					BattleProcessor.CombatTimer.Start();
 					LAGD.Player.OnEnterBattleEvent();
 				});
 				
+				isInBattle = true;
 				LAGD.Player.isBlocked = true;
 				LAGD.CombatPic = new PictureWPF(0, 0, @"data\levels\LALevels\png\CombatField.png");
 				BattleProcessor.EnemyList = new List<IEnemy>();
