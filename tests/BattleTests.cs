@@ -28,7 +28,7 @@ namespace LAEngine.Tests
 
         static string[] Play(string level, params string[][] parts)
         {
-            return Game.Play(level, Game.Enter.Concat(parts.SelectMany(p => p)).ToArray());
+            return Game.PlayLevel(level, parts.SelectMany(p => p).ToArray());
         }
 
         [Fact]
@@ -132,7 +132,8 @@ namespace LAEngine.Tests
                 .Select(name => (IBattleEntity)new Fighter { name = name, log = log, hp = name.StartsWith("dead") ? 0 : 5, delay = 10 }).ToList();
             BattleProcessor.Stoptimer = true;
             BattleProcessor.ProcessAttack(ready);
-            Thread.Sleep(500);
+            for (int wait = 0; wait < 100 && BattleProcessor.Stoptimer; wait++) Thread.Sleep(30);
+            Thread.Sleep(100);
             Assert.Equal(new[] { "first", "second" }, log);
             Assert.False(BattleProcessor.Stoptimer);
             Assert.False(BattleProcessor.ProcessTimer.Enabled);

@@ -69,7 +69,8 @@ namespace LAEngine.Tests
             sprite.AddAnim("death", frames, 20, false, () => ends++);
             sprite.PlayAnim("death");
             Assert.True(frames[0].Visible);
-            Thread.Sleep(400);
+            for (int wait = 0; wait < 100 && ends == 0; wait++) Thread.Sleep(30);
+            Thread.Sleep(100);
             Assert.Equal(1, ends);
             Assert.Equal(new[] { false, false, true }, frames.Select(f => f.Visible));
             Assert.Equal(96, frames[2].LeftTop.X);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
@@ -40,6 +41,14 @@ namespace LAEngine.Tests
                 Assert.Equal("", error.Result);
                 return output.Split("\n\n");
             }
+        }
+
+        /// <summary>
+        /// Continues at level and goes on with the lines once it has loaded.
+        /// </summary>
+        internal static string[] PlayLevel(string level, params string[] lines)
+        {
+            return Play(level, Enter.Concat(lines).ToArray());
         }
 
         /// <summary>

@@ -1,21 +1,14 @@
 using System.IO;
-using System.Linq;
-using WPFObjects;
 using Xunit;
 
 namespace LAEngine.Tests
 {
     public class LevelTests
     {
-        static string[] Play(string level, params string[] lines)
-        {
-            return Game.Play(level, Game.Enter.Concat(lines).ToArray());
-        }
-
         [Fact]
         public void KeysStepOneCellAndAWallOnlyTurnsThePlayer()
         {
-            string[] screens = Play("Level_0", "screen", "key W", "wait 250", "screen", "key Right", "wait 250", "screen", "key A", "wait 250", "screen");
+            string[] screens = Game.PlayLevel("Level_0", "screen", "key W", "wait 250", "screen", "key Right", "wait 250", "screen", "key A", "wait 250", "screen");
             Assert.Equal("240,252 down", Game.Player(screens[0]));
             Assert.Equal("240,252 up", Game.Player(screens[1]));
             Assert.Equal("288,252 right", Game.Player(screens[2]));
@@ -25,7 +18,7 @@ namespace LAEngine.Tests
         [Fact]
         public void SignShowsItsMessagesOneAfterTheOtherThenCloses()
         {
-            string[] screens = Play("Level_0", "key D", "wait 250", "screen", "key E", "screen", "key E", "screen",
+            string[] screens = Game.PlayLevel("Level_0", "key D", "wait 250", "screen", "key E", "screen", "key E", "screen",
                 "key S", "wait 250", "key E", "wait 1000", "screen", "key E", "key E", "screen", "key E", "screen", "key S", "wait 250", "screen");
             Assert.Contains("img/ui/rect_small.png \"E\"", screens[0]);
             Assert.DoesNotContain("rect_game_big", screens[0]);
@@ -41,7 +34,7 @@ namespace LAEngine.Tests
         [Fact]
         public void PotionAndArmorEachSaySoOnce()
         {
-            string[] screens = Play("Level_0", "key A", "wait 600", "screen", "key E", "key E", "key D", "wait 250", "key A", "wait 250", "screen",
+            string[] screens = Game.PlayLevel("Level_0", "key A", "wait 600", "screen", "key E", "key E", "key D", "wait 250", "key A", "wait 250", "screen",
                 "key D", "wait 250", "key S", "wait 900", "screen", "key E", "key E", "key W", "wait 250", "key S", "wait 250", "screen");
             Assert.Contains("\"Вы восстановили 10 маны.\"", screens[0]);
             Assert.DoesNotContain("img/potion.png", screens[0]);
@@ -55,7 +48,7 @@ namespace LAEngine.Tests
         [Fact]
         public void ExitRefusesWhileABattleTileIsLeft()
         {
-            string[] screens = Play("Level_0", "key D", "wait 250", "key W", "wait 250", "screen", "key E", "wait 1500", "screen");
+            string[] screens = Game.PlayLevel("Level_0", "key D", "wait 250", "key W", "wait 250", "screen", "key E", "wait 1500", "screen");
             Assert.Equal("288,204 up", Game.Player(screens[0]));
             Assert.Contains("img/ui/rect_small.png \"E\"", screens[0]);
             Assert.Contains("\"За моей спиной остались противники, я не могу быть небрежным!\"", screens[1]);
@@ -65,7 +58,7 @@ namespace LAEngine.Tests
         [Fact]
         public void BattleMarkerShowsNextToTheTileOnly()
         {
-            string[] screens = Play("Level_0", "key D", "wait 250", "key S", "wait 250", "key S", "wait 250", "screen",
+            string[] screens = Game.PlayLevel("Level_0", "key D", "wait 250", "key S", "wait 250", "key S", "wait 250", "screen",
                 "key S", "wait 250", "screen", "key D", "wait 250", "screen");
             Assert.DoesNotContain("blue_fire", screens[0]);
             Assert.Contains("PictureWPF 240,448 48x32 img/blue_fire", screens[1]);
@@ -75,7 +68,7 @@ namespace LAEngine.Tests
         [Fact]
         public void PromptAndUseStopAtTheGridsEdges()
         {
-            string[] screens = Play("Test", "key A", "wait 250", "key E", "screen", "key W", "wait 250", "screen", "key S", "wait 250", "key E", "screen",
+            string[] screens = Game.PlayLevel("Test", "key A", "wait 250", "key E", "screen", "key W", "wait 250", "screen", "key S", "wait 250", "key E", "screen",
                 "key W", "wait 250", "key E", "wait 100", "screen");
             Assert.Equal("0,732 left", Game.Player(screens[0]));
             Assert.DoesNotContain("\"E\"", screens[0]);
