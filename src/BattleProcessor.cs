@@ -99,8 +99,8 @@ namespace LAEngine
 			enemyCount = 0;
 			SelectedEnemy = null;
 			// A battle ended while "Начало боя" shows does not start its combat afterwards.
-			BattleCell cell = LAGD.Grid[LAGD.Player.GetY].NullBasedArray[LAGD.Player.GetX - LAGD.startX].GridObject as BattleCell;
-			cell.isInBattle = false;
+			if (LAGD.Grid[LAGD.Player.GetY].NullBasedArray[LAGD.Player.GetX - LAGD.startX].GridObject is BattleCell cell)
+				cell.isInBattle = false;
 			
 			// After a win or a loss the battle tile's object is destroyed and cleared so the fight
 			// cannot start again; fleeing keeps it.
