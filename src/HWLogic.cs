@@ -54,6 +54,7 @@ namespace LAEngine
 		internal bool isCompleted;
 		internal bool isInBattle;
 		public LSprite ePointAnim;
+		internal PlayerEventHandler hideMarker;
 
 		public static int battleCellCount = 0;
 
@@ -133,9 +134,10 @@ namespace LAEngine
 			ePointAnim.PlayAnim("idle");
 			p.X = x; p.Y = y;
 
-			LAGD.Player.OnMoveEvent += delegate () { CheckPlayerDistance(); };
+			LAGD.Player.OnMoveEvent += CheckPlayerDistance;
 
-			LAGD.Player.OnEnterBattleEvent += delegate () { if (ePointAnim != null) ePointAnim.Visible = false; };
+			hideMarker = delegate () { if (ePointAnim != null) ePointAnim.Visible = false; };
+			LAGD.Player.OnEnterBattleEvent += hideMarker;
 		}
 
 		public override void Destroy()
@@ -145,9 +147,9 @@ namespace LAEngine
 			ePointAnim.Destroy();
 			ePointAnim = null;
 
-			LAGD.Player.OnMoveEvent -= delegate () { CheckPlayerDistance(); };
+			LAGD.Player.OnMoveEvent -= CheckPlayerDistance;
 
-			LAGD.Player.OnEnterBattleEvent -= delegate () { if (ePointAnim != null) ePointAnim.Visible = false; };
+			LAGD.Player.OnEnterBattleEvent -= hideMarker;
 		}
     }
 

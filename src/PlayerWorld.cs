@@ -221,8 +221,8 @@ namespace LAEngine
         }
         
         /// <summary>
-        /// Teleports with a zero-length animation, faces down, then raises MoveEvent; MoveEvent
-        /// must be set or the call throws.
+        /// Teleports with a zero-length animation, faces down, then raises MoveEvent if a battle
+        /// tile has set it.
         /// </summary>
         public void SetPos(Int32 x, Int32 y)
         {
@@ -232,7 +232,8 @@ namespace LAEngine
             this.position.y = y;
             this.point.AnimMoveTo((x * 48), (y * 48), 0);
             sprite.PlayAnim("idledown");
-            this.MoveEvent.Invoke();
+            this.dir = "down";
+            this.MoveEvent?.Invoke();
             self.CheckGridUse();
         }
 
