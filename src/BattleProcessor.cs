@@ -192,7 +192,7 @@ namespace LAEngine
 			t = new PictureWPF(0, 0, @"img\ui\icon_armor.png");
 			PlayerArmorPanel.AddChild(t, Alignment.LeftTop);
 			PlayerArmorPanel = LAEngine.ApplyFontSettings(PlayerArmorPanel) as PictureWPF;
-			PlayerArmorPanel.Text = PlayerBattle.SetArmor.ToString();
+			PlayerArmorPanel.Text = PlayerBattle.Armor.ToString();
 
 			t = new PictureWPF(0, 0, @"img\ui\icon_damage.png");
 			PlayerDamagePanel.AddChild(t, Alignment.LeftTop);
@@ -508,7 +508,7 @@ namespace LAEngine
 
 		public int GetDamage { get { return attackDmg; } }
 
-		public int SetArmor { set { armor = value; } get { return armor; } }
+		public int Armor { set { armor = value; } get { return armor; } }
 		
 	}
 }

@@ -246,7 +246,7 @@ namespace LAEngine
 		{
 			base.Pickup();
 			// The armor value replaces the current one; it does not add to it.
-			BattleProcessor.PlayerBattle.SetArmor = armorValue;
+			BattleProcessor.PlayerBattle.Armor = armorValue;
 			string[] message = { $"Вы надели броню поглощающую {armorValue} ед. урона." };
 			LAGD.DialogHandler.StartDialog(message);
 		}
@@ -267,7 +267,7 @@ namespace LAEngine
 		/// <summary>
 		/// Puts the point back on cell 0,0.
 		/// </summary>
-		public void qy()
+		public void Reset()
 		{
 			x = 0;
 			y = 0;

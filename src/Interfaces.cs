@@ -70,7 +70,7 @@ namespace LAEngine
         int GetHP { get; }
         int GetMaxHP { get; }
         int GetDamage { get; }
-        int SetArmor { get; set; }
+        int Armor { get; set; }
         void AddHP(int val);
     }
 }

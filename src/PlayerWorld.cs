@@ -48,7 +48,7 @@ namespace LAEngine
         public void InitState()
         {
             
-            this.position.qy();
+            this.position.Reset();
             if (String.IsNullOrEmpty(this.dir))
             {
                 this.dir = "";
@@ -211,10 +211,10 @@ namespace LAEngine
             // the prompt to 12 right and 48 up, so both follow the move animation.
             this.updateSprite = new Timer(10, new TimerCallback(() => 
                     {
-                        Point una;
-                        una = self.point.LeftTop;
-                        una.Y = (una.Y + 12);
-                        self.sprite.Pos = una;
+                        Point spritePos;
+                        spritePos = self.point.LeftTop;
+                        spritePos.Y = (spritePos.Y + 12);
+                        self.sprite.Pos = spritePos;
                         self.useRect.MoveTo((self.point.LeftTop.X + 12), (self.point.LeftTop.Y - 48));
                     }));
             this.updateSprite.Start();

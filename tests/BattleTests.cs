@@ -105,7 +105,7 @@ namespace LAEngine.Tests
             Directory.SetCurrentDirectory(System.AppContext.BaseDirectory);
             BattleProcessor.PlayerHPPanel = new PictureWPF(0, 0, @"img\ui\hp_bar.png");
             BattlePlayer player = new BattlePlayer();
-            player.SetArmor = 10;
+            player.Armor = 10;
             player.Damage(25);
             Assert.Equal(5, player.GetHP);
             player.Damage(4);

@@ -88,13 +88,13 @@ namespace LAEngine.Tests
             PlayerWorld player = new PlayerWorld(1, 1);
             LAGD.Player = player;
             BattleProcessor.PlayerBattle = new BattlePlayer { hp = 15 };
-            BattleProcessor.PlayerBattle.SetArmor = 3;
+            BattleProcessor.PlayerBattle.Armor = 3;
             new PotionPickup(1, 2).Use();
             Assert.Equal(20, BattleProcessor.PlayerBattle.GetHP);
             LAGD.DialogHandler.NextMessage();
             LAGD.DialogHandler.NextMessage();
             new ArmorPickup(1, 3).Use();
-            Assert.Equal(10, BattleProcessor.PlayerBattle.SetArmor);
+            Assert.Equal(10, BattleProcessor.PlayerBattle.Armor);
             player.Destroy();
             LAGD.Player = null;
         }
