@@ -148,7 +148,7 @@ namespace LAEngine
                     }));
             // Reads the global LAGD.TransPic, not this instance, so that must be set for the panel
             // to stay on top.
-            WPFObjects.WPFObjects.OnDrawFrame += new cp((a) => 
+            WPFObjects.WPFObjects.OnDrawFrame += new Action<double>((a) => 
                     {
                         LAGD.TransPic.ToFront();
                     });

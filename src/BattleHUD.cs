@@ -1,3 +1,4 @@
+using System;
 using Timers;
 using GraphWPF;
 using WPFObjects;
@@ -14,15 +15,15 @@ namespace LAEngine
         
         public LAButton b_cancel;
         
-        public cs confirm;
+        public Action confirm;
         
-        public cs cancel;
+        public Action cancel;
         
         public void InitButtons()
         {
         }
         
-        public ConfirmDialogData(LAButton _b_confirm, LAButton _b_cancel, cs _confirm, cs _cancel)
+        public ConfirmDialogData(LAButton _b_confirm, LAButton _b_cancel, Action _confirm, Action _cancel)
         {
             this.InitButtons();
             this.b_confirm = _b_confirm;

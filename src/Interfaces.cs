@@ -4,10 +4,6 @@ namespace LAEngine
 {
     public delegate void PlayerEventHandler();
 
-    public delegate void cs();
-
-    public delegate void dl();
-
     public delegate void BattleEndHandler();
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using GraphWPF;
 using Newtonsoft.Json.Linq;
 using WPFObjects;
@@ -77,7 +78,7 @@ namespace LAEngine
             b[4].OnClick += Window.Close;
         }
 
-        public static void DrawConfirmMenu(string text, cs confirm, cs cancel)
+        public static void DrawConfirmMenu(string text, Action confirm, Action cancel)
         {
             PictureWPF body = ApplyFontSettings(new PictureWPF(398, 234, @"img\ui\rect_dialog.png")) as PictureWPF;
             body.Text = text;

@@ -95,7 +95,7 @@ namespace LAEngine
         
         public LALoader loader;
         
-        public dl delButtons;
+        public Action delButtons;
         
         public void Setup()
         {
@@ -116,13 +116,13 @@ namespace LAEngine
         /// </summary>
         public void OnStartNew()
         {
-            LAEngine.DrawConfirmMenu("ВЫ УВЕРЕНЫ?", new cs(() => 
+            LAEngine.DrawConfirmMenu("ВЫ УВЕРЕНЫ?", new Action(() => 
                     {
                         this.loader.SetValue<String>("$.current_level", "Level_0");
                         this.loader.SaveFile();
                         LAEngine.ChangeLevel(this.loader.GetValue<String>("$.current_level"));
                         LAGD.BgPic.Visible = false;
-                    }), new cs(() => 
+                    }), new Action(() => 
                     {
                         LAEngine.DrawMainMenu();
                     }));

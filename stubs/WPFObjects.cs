@@ -7,8 +7,6 @@ using System.IO;
 
 namespace WPFObjects
 {
-    public delegate void cp(double dt);
-
     public enum Alignment { LeftTop, Center }
 
     public enum Key { W, A, S, D, Up, Down, Left, Right, E, Space }
@@ -190,7 +188,7 @@ namespace WPFObjects
         public static event MouseHandler OnMouseDown;
         public static event MouseHandler OnMouseUp;
         public static event KeyHandler OnKeyDown;
-        public static event cp OnDrawFrame;
+        public static event Action<double> OnDrawFrame;
 
         public static void Redraw(Action action)
         {
