@@ -465,7 +465,6 @@ namespace LAEngine
 
 		public BattlePlayer()
 		{
-			LALoader playerSrc = new LALoader("data/userdata.json");
 			max_hp = 20;
 			hp = max_hp;
 			attackDmg = 8;

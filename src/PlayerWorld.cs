@@ -78,7 +78,7 @@ namespace LAEngine
             this.useRect.Visible = false;
             IUseObject el;
             // The grid is indexed row first, so Y selects the row and X the column.
-            el = LAGD.Grid[this.GetY].NullBasedArray[(this.GetX - 0)].GridObject;
+            el = LAGD.Grid[this.GetY].NullBasedArray[(this.GetX - LAGD.startX)].GridObject;
             if ((el != null))
             {
                 if ((el is NextLevelCell))
@@ -130,17 +130,15 @@ namespace LAEngine
             }
             // Valid cells are columns 0 to 26 and rows 0 to 15; a facing cell outside that is
             // never indexed.
-            if (((((((this.GetX + x) < 0)
-                        || (((this.GetX + x) > 26)
-                        || (((this.GetY + y) < 0)
-                        || ((this.GetY + y) > 15))))
-                        || false))
-                        || false))
+            if ((((this.GetX + x) < 0)
+                        || ((this.GetX + x) > 26)
+                        || ((this.GetY + y) < 0)
+                        || ((this.GetY + y) > 15)))
             {
                 return;
             }
             IUseObject el_tmp;
-            el_tmp = LAGD.Grid[(this.GetY + y)].NullBasedArray[((this.GetX + x) - 0)].GridObject;
+            el_tmp = LAGD.Grid[(this.GetY + y)].NullBasedArray[((this.GetX + x) - LAGD.startX)].GridObject;
             if (((el_tmp != null)
                         && (el_tmp is MessageCell)))
             {
@@ -205,17 +203,15 @@ namespace LAEngine
             this.sprite.AddAnim("walkup", LAEngine.LoadSprites("player/up", 4), 160);
             this.sprite.AddAnim("walkdown", LAEngine.LoadSprites("player/down", 4), 160);
             this.sprite.PlayAnim("idledown");
-            PlayerWorld self;
-            self = this;
             // Every 10 ms the sprite is copied to the marker position shifted 12 pixels down, and
             // the prompt to 12 right and 48 up, so both follow the move animation.
             this.updateSprite = new Timer(10, new TimerCallback(() => 
                     {
                         Point spritePos;
-                        spritePos = self.point.LeftTop;
+                        spritePos = this.point.LeftTop;
                         spritePos.Y = (spritePos.Y + 12);
-                        self.sprite.Pos = spritePos;
-                        self.useRect.MoveTo((self.point.LeftTop.X + 12), (self.point.LeftTop.Y - 48));
+                        this.sprite.Pos = spritePos;
+                        this.useRect.MoveTo((this.point.LeftTop.X + 12), (this.point.LeftTop.Y - 48));
                     }));
             this.updateSprite.Start();
         }
@@ -226,15 +222,13 @@ namespace LAEngine
         /// </summary>
         public void SetPos(Int32 x, Int32 y)
         {
-            PlayerWorld self;
-            self = this;
             this.position.x = x;
             this.position.y = y;
             this.point.AnimMoveTo((x * 48), (y * 48), 0);
             sprite.PlayAnim("idledown");
             this.dir = "down";
             this.MoveEvent?.Invoke();
-            self.CheckGridUse();
+            this.CheckGridUse();
         }
 
         protected internal RectangleWPF PointRect
@@ -279,12 +273,6 @@ namespace LAEngine
         /// </summary>
         public void MoveOn(Int32 x, Int32 y, String dir)
         {
-            Boolean result;
-            result = true;
-            Boolean result_1;
-            result_1 = false;
-            PlayerWorld self;
-            self = this;
             // No movement while the player is interacting with something.
             if (this.isUsing)
             {
@@ -295,18 +283,17 @@ namespace LAEngine
             this.dir = dir;
             // A step in progress ignores new input until the 200 ms timer has fired.
             if (((this.moveTimer != null)
-                        && (result & this.moveTimer.Enabled)))
+                        && this.moveTimer.Enabled))
             {
                 return;
             }
             // Out-of-range or CantGet cells only turn the player; the short-circuit keeps the grid
             // from being indexed out of range.
-            if (((((((self.GetX + x) < 0)
-                        || (((self.GetX + x) > 26)
-                        || (((self.GetY + y) < 0)
-                        || ((self.GetY + y) > 15))))
-                        || result_1))
-                        || LAGD.Grid[(self.GetY + y)].NullBasedArray[((self.GetX + x) - 0)].CantGet))
+            if ((((this.GetX + x) < 0)
+                        || ((this.GetX + x) > 26)
+                        || ((this.GetY + y) < 0)
+                        || ((this.GetY + y) > 15)
+                        || LAGD.Grid[(this.GetY + y)].NullBasedArray[((this.GetX + x) - LAGD.startX)].CantGet))
             {
                 this.sprite.PlayAnim(("rotate" + dir));
             }
@@ -316,7 +303,7 @@ namespace LAEngine
                 // The logical position changes at once, before the 0.2 s animation ends.
                 this.position.x = (this.position.x + x);
                 this.position.y = (this.position.y + y);
-                this.point.AnimMoveTo((self.GetX * 48), (self.GetY * 48), 0.2);
+                this.point.AnimMoveTo((this.GetX * 48), (this.GetY * 48), 0.2);
                 // 200 ms matches the 0.2 s animation; MoveEvent fires once the step ends, if a
                 // battle tile has set it.
                 this.moveTimer = new Timer(200, new TimerCallback(() => 
@@ -328,7 +315,7 @@ namespace LAEngine
             }
             // Runs after both turning and walking, so the prompt follows the new facing even when
             // blocked.
-            self.CheckGridUse();
+            this.CheckGridUse();
         }
         
         /// <summary>
@@ -342,7 +329,7 @@ namespace LAEngine
                 return;
             }
             IUseObject el;
-            el = LAGD.Grid[this.GetY].NullBasedArray[(this.GetX - 0)].GridObject;
+            el = LAGD.Grid[this.GetY].NullBasedArray[(this.GetX - LAGD.startX)].GridObject;
             if (((el != null)
                         && (el is NextLevelCell)))
             {
@@ -379,17 +366,15 @@ namespace LAEngine
                         }
                     }
                 }
-                if (((((((this.GetX + x) < 0)
-                            || (((this.GetX + x) > 26)
-                            || (((this.GetY + y) < 0)
-                            || ((this.GetY + y) > 15))))
-                            || false))
-                            || false))
+                if ((((this.GetX + x) < 0)
+                            || ((this.GetX + x) > 26)
+                            || ((this.GetY + y) < 0)
+                            || ((this.GetY + y) > 15)))
                 {
                     return;
                 }
                 IUseObject el_tmp;
-                el_tmp = LAGD.Grid[(this.GetY + y)].NullBasedArray[((this.GetX + x) - 0)].GridObject;
+                el_tmp = LAGD.Grid[(this.GetY + y)].NullBasedArray[((this.GetX + x) - LAGD.startX)].GridObject;
                 if ((el_tmp != null))
                 {
                     el_tmp.Use();
@@ -430,9 +415,7 @@ namespace LAEngine
             }
             set
             {
-                PlayerWorld self;
-                self = this;
-                self.Blocking(value);
+                this.Blocking(value);
             }
         }
         
