@@ -171,9 +171,9 @@ namespace LAEngine
             MessageData msgInfo;
             msgInfo = new MessageData(message);
             msgInfo.Transition = this;
-            MessageController timerOptions;
-            timerOptions = new MessageController();
-            timerOptions.Data = msgInfo;
+            MessageController controller;
+            controller = new MessageController();
+            controller.Data = msgInfo;
             this.proc = p;
             if ((LAGD.Player != null))
             {
@@ -183,15 +183,15 @@ namespace LAEngine
             }
             if ((delay == -1))
             {
-                WPFObjects.WPFObjects.Redraw(new Action(timerOptions.ShowLoading));
-                timerOptions.HideTimer = new Timer(1000, new TimerCallback(timerOptions.FinishLoad));
-                timerOptions.HideTimer.Start();
+                WPFObjects.WPFObjects.Redraw(new Action(controller.ShowLoading));
+                controller.HideTimer = new Timer(1000, new TimerCallback(controller.FinishLoad));
+                controller.HideTimer.Start();
             }
             else
             {
-                WPFObjects.WPFObjects.Redraw(new Action(timerOptions.ShowMessage));
-                timerOptions.HideTimer = new Timer(delay, new TimerCallback(timerOptions.HideAndStop));
-                timerOptions.HideTimer.Start();
+                WPFObjects.WPFObjects.Redraw(new Action(controller.ShowMessage));
+                controller.HideTimer = new Timer(delay, new TimerCallback(controller.HideAndStop));
+                controller.HideTimer.Start();
             }
         }
         

@@ -9,7 +9,7 @@ using Xunit;
 namespace LAEngine.Tests
 {
     /// <summary>
-    /// The rules under the jobs, run in this process, where the game's pictures are beside it.
+    /// The rules the game rests on, run in this process, where the game's pictures are beside it.
     /// </summary>
     public class EngineTests
     {
