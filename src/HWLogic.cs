@@ -54,7 +54,6 @@ namespace LAEngine
 		internal bool isCompleted;
 		internal bool isInBattle;
 		public LSprite ePointAnim;
-		internal PlayerEventHandler hideMarker;
 
 		public static int battleCellCount = 0;
 
@@ -102,6 +101,11 @@ namespace LAEngine
 
 		}
 
+		internal void HideMarker()
+		{
+			if (ePointAnim != null) ePointAnim.Visible = false;
+		}
+
 		internal void CreateEnemy(int Index, int X, int Y)
 		{
 			IEnemy enemy = null;
@@ -136,8 +140,7 @@ namespace LAEngine
 
 			LAGD.Player.OnMoveEvent += CheckPlayerDistance;
 
-			hideMarker = delegate () { if (ePointAnim != null) ePointAnim.Visible = false; };
-			LAGD.Player.OnEnterBattleEvent += hideMarker;
+			LAGD.Player.OnEnterBattleEvent += HideMarker;
 		}
 
 		public override void Destroy()
@@ -149,7 +152,7 @@ namespace LAEngine
 
 			LAGD.Player.OnMoveEvent -= CheckPlayerDistance;
 
-			LAGD.Player.OnEnterBattleEvent -= hideMarker;
+			LAGD.Player.OnEnterBattleEvent -= HideMarker;
 		}
     }
 
